@@ -1,0 +1,6 @@
+namespace DestroyItReady
+{
+    public enum Tag { }
+
+    public enum HitBy { }
+}

@@ -1,0 +1,6 @@
+namespace HeistGame
+{
+    public enum FailReason { }
+
+    public enum FadeType { In, Out, Auto }
+}
