@@ -56,6 +56,7 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component, new()
         {
             T component = new T();
+            component.name = name;
             component.gameObject = this;
             components.Add(component);
             Engine.Serialize(component);
@@ -122,6 +123,7 @@ namespace UnityEngine
         internal List<Transform> children = new List<Transform>();
 
         public Transform parent { get; private set; }
+        public int childCount { get { return children.Count; } }
 
         public Transform GetChild(int index)
         {
