@@ -132,11 +132,8 @@ namespace UnityEngine
 
         public void SetParent(Transform newParent)
         {
-            if (parent != null)
-                parent.children.Remove(this);
             parent = newParent;
-            if (newParent != null)
-                newParent.children.Add(this);
+            newParent.children.Add(this);
         }
     }
 
@@ -366,14 +363,11 @@ namespace UnityEngine
         }
     }
 
-    public struct Quaternion
-    {
-        public float x, y, z, w;
-    }
+    public struct Quaternion { }
 
     public struct Color
     {
-        public float r, g, b, a;
+        public float a;
     }
 
     public static class Mathf
@@ -392,9 +386,7 @@ namespace UnityEngine
 
     public enum KeyCode { Escape }
 
-    /// <summary>
-    /// No keyboard reaches the stand-in: no key is ever released.
-    /// </summary>
+    // No keyboard reaches the stand-in: no key is ever released.
     public static class Input
     {
         public static bool GetKeyUp(KeyCode key)
@@ -403,9 +395,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>
-    /// Kept in memory for the run.
-    /// </summary>
+    // Kept in memory for the run.
     public static class PlayerPrefs
     {
         internal static Dictionary<string, int> values = new Dictionary<string, int>();
@@ -463,9 +453,7 @@ namespace UnityEngine
 
     public class Material : Object { }
 
-    /// <summary>
-    /// Plays no sound: only the state that the scripts read.
-    /// </summary>
+    // Plays no sound: only the state that the scripts read.
     public class AudioSource : Component
     {
         public AudioClip clip;

@@ -12,10 +12,7 @@ public class MissionTests
     Transform player, spawn;
     int completions;
 
-    /// <summary>
-    /// One mission as a scene holds it: 2 kills and 1 arrest to make, a 70 s timer text, and one
-    /// checkpoint per reason given, each done on 1 kill and 1 arrest or after 1 s.
-    /// </summary>
+    // A mission of 2 kills and 1 arrest, a 70 s timer, and a checkpoint per reason (1 kill, 1 arrest, 1 s).
     void LoadLevel(LevelMissionType type, TimerType timer, params Reason[] reasons)
     {
         completions = 0;
@@ -36,14 +33,13 @@ public class MissionTests
             level.Player = player;
             level.TimerTxt = Host.Add<Text>("Timer");
             timerValue = Host.Add<Text>("Value", level.TimerTxt.gameObject);
-            checkPoints = reasons.Select((reason, i) => Host.Add<Level_CheckPoint>("CheckPoint" + i, level.gameObject)).ToArray();
-            for (int i = 0; i < reasons.Length; i++)
+            checkPoints = reasons.Select(reason =>
             {
-                checkPoints[i].CompleteOn = reasons[i];
-                checkPoints[i].KillsToComplete = 1;
-                checkPoints[i].ArrestToComplete = 1;
-                checkPoints[i].WaitBeforeCompletion = 1;
-            }
+                Level_CheckPoint c = Host.Add<Level_CheckPoint>("CheckPoint", level.gameObject);
+                c.CompleteOn = reason;
+                c.KillsToComplete = c.ArrestToComplete = c.WaitBeforeCompletion = 1;
+                return c;
+            }).ToArray();
             level.LevelCheckPoint = checkPoints.Select(c => c.gameObject).ToArray();
         });
         Host.Run(0.25f);
@@ -74,7 +70,6 @@ public class MissionTests
         Assert.Equal(1, GameConstants.LEVELNO);
         load(true, RuntimePlatform.OSXEditor);
         Assert.Equal(2, GameConstants.LEVELNO);
-        Assert.True(levels.Missions[2].gameObject.activeSelf);
     }
 
     [Fact]

@@ -54,6 +54,8 @@ namespace DRAVOLIN.Managers
 
         public void HideControlls()
 	  {
+		  if(PlayerControls != null)
+		      PlayerControls.SetActive(false);
 	  }
 	  public void ShowControlls()
 	  {
@@ -265,6 +267,11 @@ namespace DRAVOLIN.Managers
 	      if(PlayerStatsManager.instance != null)
 	          PlayerStatsManager.instance.playerStats.heistFails += 1;
 
+	      if(!revived)
+	      {
+		  StartCoroutine(waitCo(WaitBeforeLF));
+		  return;
+	      }
 	      GameConstants.isGameOver = true;
 	      StartCoroutine(LevelFailedCo(WaitBeforeLF, DefaultFailReason)); 
 	  }
