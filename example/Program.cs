@@ -140,8 +140,8 @@ public static class Program
             Console.WriteLine("the " + SceneManager.GetActiveScene().name + " scene is not part of this project");
             return;
         }
-        Level level = levels.Missions.First(m => m.gameObject.activeSelf);
-        Level_CheckPoint checkPoint = level.LevelCheckPoint.Where(c => c.activeSelf).Select(c => c.GetComponent<Level_CheckPoint>()).FirstOrDefault();
+        Level level;
+        Level_CheckPoint checkPoint = Active(out level);
         switch (words[0])
         {
             case "wait":
@@ -180,15 +180,22 @@ public static class Program
         }
     }
 
+    // The active mission, and its active checkpoint if any.
+    static Level_CheckPoint Active(out Level level)
+    {
+        level = levels.Missions.First(m => m.gameObject.activeSelf);
+        return level.LevelCheckPoint.Where(c => c.activeSelf).Select(c => c.GetComponent<Level_CheckPoint>()).FirstOrDefault();
+    }
+
     static void Show()
     {
         PlayerStats stats = PlayerStatsManager.instance.playerStats;
         Console.WriteLine("scene " + SceneManager.GetActiveScene().name + " | time x" + Time.timeScale + " | LEVELNO " + GameConstants.LEVELNO + " | unlocked " + PlayerPrefs.GetInt(GameConstants.LevelNoPref, 1) + " | XP " + EXPManager.instance.XP + " | attempts " + stats.heistAttempts + ", completes " + stats.heistCompletes + ", fails " + stats.heistFails);
         if (SceneManager.GetActiveScene().name != "gameplay")
             return;
-        Level level = levels.Missions.First(m => m.gameObject.activeSelf);
-        GameObject checkPoint = level.LevelCheckPoint.FirstOrDefault(c => c.activeSelf);
-        Console.WriteLine(level.name + " (" + level.MissionType + "): kills " + level.currentKills + "/" + level.MaxKills + ", arrests " + level.currentArrests + "/" + level.MaxArrests + (checkPoint == null ? "" : " | checkpoint " + checkPoint.name + " " + checkPoint.GetComponent<Level_CheckPoint>().Status) + " | player health " + player.GetComponent<CharacterHealth>().Health);
+        Level level;
+        Level_CheckPoint checkPoint = Active(out level);
+        Console.WriteLine(level.name + " (" + level.MissionType + "): kills " + level.currentKills + "/" + level.MaxKills + ", arrests " + level.currentArrests + "/" + level.MaxArrests + (checkPoint == null ? "" : " | checkpoint " + checkPoint.name + " " + checkPoint.Status) + " | player health " + player.GetComponent<CharacterHealth>().Health);
         Console.WriteLine("on screen:" + Shown(canvas.transform));
         Console.WriteLine("fade alpha " + gm.FadePanel.color.a + " | music " + (gm.GetComponent<AudioSource>().mute ? "muted" : "on") + " | prop lightmap " + prop.lightmapIndex + " " + prop.lightmapScaleOffset);
     }
