@@ -145,6 +145,11 @@ public class GameManagerTests
         Host.Run(1);
         Assert.Equal(new[] { "LevelFailDLG", "headshotCount" }, Shown());
         Assert.Contains("interstitial", log.ToString());
+        gm.ShowRewaredVideo();
+        Assert.True(gm.PlayerControls.activeSelf);
+        Program.levels.Missions[0].OnLevelComplete();
+        Host.Run(2);
+        Assert.True(gm.LevelCompleteDLG.activeSelf);
 
         StartGame();
         InAppConsoli.Instance.adPurchased = true;

@@ -233,6 +233,11 @@ namespace DRAVOLIN.Managers
 		Time.timeScale = 1;
 	  	revived = true;
 	  	executed = false;
+	  	GameConstants.isGameOver = false;
+	  	UnMuteAllAudio();
+	  	if(GamePlaySound != null && !GamePlaySound.isPlaying)
+	  	    GamePlaySound.Play();
+	  	ShowControlls();
 	     	playerGo.GetComponent<CharacterHealth> ().Health = 100;
 		playerGo.GetComponent<CharacterHealth> ().MaxHealth = 100;
 		playerGo.GetComponent<CharacterMotor> ().IsAlive = true;
