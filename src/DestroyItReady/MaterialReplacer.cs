@@ -44,7 +44,7 @@ namespace DestroyItReady
         public Material ReplacementMaterial;
     }
 
-    public class HitEffectsStub : MonoBehaviour
+    public class HitEffects : MonoBehaviour
     {
         public List<HitEffect> effects;
     }
@@ -56,7 +56,7 @@ namespace DestroyItReady
         public GameObject effect;
     }
 
-    public class TagItStub : MonoBehaviour
+    public class TagIt : MonoBehaviour
     {
         public List<Tag> tags;
     }
