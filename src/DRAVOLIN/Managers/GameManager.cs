@@ -509,7 +509,6 @@ namespace DRAVOLIN.Managers
 	  					}
 	  	    case FadeType.Auto:
 	  					{
-	  						float tempDuration = duration/10;
 	  						yield return StartCoroutine(FadeInRoutine(duration, FadeType.Out));
 	  					    break;
 	  					}
